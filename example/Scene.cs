@@ -63,7 +63,7 @@ public static class Scene {
 
     private static GameObject NewHero() {
         GameObject hero = new GameObject("Hero");
-        hero.AddComponent<Hero>();
+        hero.AddComponent<Hero>().jumpSound = Clip("jump");
         hero.AddComponent<Rigidbody>();
         hero.AddComponent<Collider>();
         hero.AddComponent<AudioSource>();

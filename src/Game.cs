@@ -361,8 +361,8 @@ public class Game : MonoBehaviour {
 
 				tempS = "timeOfLevel"+i.ToString("000");
 				if (PlayerPrefs.HasKey(tempS)){
-					// Minutes are floored and seconds are rounded, so 119.6 s shows as 01:60.
-					GUILayout.Label("Level "+i.ToString()+"                "+Mathf.Floor(PlayerPrefs.GetFloat(tempS)/60).ToString("00")+":"+Mathf.RoundToInt(PlayerPrefs.GetFloat(tempS)%60).ToString("00"),MainGUIStyle, GUILayout.Width(calculateLengthFromDPI(325)), GUILayout.Height(calculateLengthFromDPI(45)));
+					// Minutes and seconds are both floored, so 119.6 s shows as 01:59.
+					GUILayout.Label("Level "+i.ToString()+"                "+Mathf.Floor(PlayerPrefs.GetFloat(tempS)/60).ToString("00")+":"+Mathf.FloorToInt(PlayerPrefs.GetFloat(tempS)%60).ToString("00"),MainGUIStyle, GUILayout.Width(calculateLengthFromDPI(325)), GUILayout.Height(calculateLengthFromDPI(45)));
 				}else{
 					MainGUIStyle.normal.textColor = white;
 					MainGUIStyle.normal.background = buttonLocked;
@@ -391,16 +391,18 @@ public class Game : MonoBehaviour {
 			setFontSize(ref timerStyle,26);
 			timerStyle.alignment = TextAnchor.MiddleCenter;
 			contentOffset = timerStyle.contentOffset;contentOffset.y = calculateLengthFromDPI(2);timerStyle.contentOffset = contentOffset;
-				// Uses Time.time, which keeps counting while the game is paused with timeScale set
-				// to 0. Paused time is therefore included in the shown time.
-				GUI.Label(CustomRect(67.51f,44,0,0),Mathf.Floor((Time.time-timerStart)/60).ToString("00")+":"+Mathf.RoundToInt((Time.time-timerStart)%60).ToString("00"),timerStyle);
+				// Uses Time.time, which stands still while the game is paused with timeScale set
+				// to 0. Paused time is therefore not in the shown time.
+				GUI.Label(CustomRect(67.51f,44,0,0),Mathf.Floor((Time.time-timerStart)/60).ToString("00")+":"+Mathf.FloorToInt((Time.time-timerStart)%60).ToString("00"),timerStyle);
 				
 				MainGUIStyle.normal.background = gravityImage;
 			MainGUIStyle.active.background = null;
 				// A second press during the countdown starts another coroutine, and each one flips
 				// gravity once.
 				if (GUI.Button(CustomRect(377.727f,22.667f,79,79), string.Empty, MainGUIStyle)){
-					robotCount.audio.Play();
+					if (soundActivated){
+						robotCount.audio.Play();
+					}
 				StartCoroutine(ChangeGravity());
 				}
 				
@@ -456,13 +458,13 @@ public class Game : MonoBehaviour {
 				MainGUIStyle.font = gravityLight;
 				GUI.Label(CustomRect(95,240,350,65),"Your current score :", MainGUIStyle);
 			MainGUIStyle.font = gravityBold;
-				GUI.Label(CustomRect(95,270,350,65),Mathf.Floor((timerStop-timerStart)/60).ToString("00")+":"+Mathf.RoundToInt((timerStop-timerStart)%60).ToString("00"), MainGUIStyle);
+				GUI.Label(CustomRect(95,270,350,65),Mathf.Floor((timerStop-timerStart)/60).ToString("00")+":"+Mathf.FloorToInt((timerStop-timerStart)%60).ToString("00"), MainGUIStyle);
 			
 			if (BEST_SCORE != 0){
 				MainGUIStyle.font = gravityLight;
 				GUI.Label(CustomRect(95,330,350,65),"Your best score :", MainGUIStyle);
 				MainGUIStyle.font = gravityBold;
-				GUI.Label(CustomRect(95,360,350,65),Mathf.Floor(BEST_SCORE/60).ToString("00")+":"+Mathf.RoundToInt(BEST_SCORE%60).ToString("00"), MainGUIStyle);
+				GUI.Label(CustomRect(95,360,350,65),Mathf.Floor(BEST_SCORE/60).ToString("00")+":"+Mathf.FloorToInt(BEST_SCORE%60).ToString("00"), MainGUIStyle);
 			}
 			contentOffset = MainGUIStyle.contentOffset;contentOffset.y = calculateLengthFromDPI(0);MainGUIStyle.contentOffset = contentOffset;
 				MainGUIStyle.normal.textColor = grey;
@@ -480,7 +482,8 @@ public class Game : MonoBehaviour {
 				MainGUIStyle.normal.background = buttonRetry;
 				MainGUIStyle.active.background = buttonRetryActive;
 				if (GUI.Button(CustomRect(80, 590,325,45),"Retry", MainGUIStyle)){
-						Levels.instance.RespawnHero();
+						Levels.instance.LoadLevel(Levels.instance.currentLevel);
+					Time.timeScale = 1.0f;
 				}
 			}
 				MainGUIStyle.normal.background = buttonMenu;

@@ -5,7 +5,7 @@ using UnityEngine;
 public class Hero : MonoBehaviour {
     public static Hero instance;
     private Vector3 acceleration = Vector3.zero;
-    private AudioClip jumpSound;
+    public AudioClip jumpSound;
     private float VMAX = 20F;
     private float previousJump;
     private void Start() {
@@ -54,7 +54,9 @@ public class Hero : MonoBehaviour {
             if (this.audio.clip != jumpSound || this.audio.clip == null) {
                 this.audio.clip = jumpSound;
             }
-            this.audio.Play();
+            if (Game.instance.soundActivated) {
+                this.audio.Play();
+            }
             previousJump = Time.time;
             this.transform.rigidbody.AddRelativeForce(500 * Vector3.up * Time.deltaTime, ForceMode.VelocityChange);
         }

@@ -73,8 +73,8 @@ namespace UnityEngine {
             return (float)Math.Floor(f);
         }
 
-        public static int RoundToInt(float f) {
-            return (int)Math.Round(f);
+        public static int FloorToInt(float f) {
+            return (int)Math.Floor(f);
         }
 
         public static int CeilToInt(float f) {
