@@ -197,10 +197,7 @@ public class Game : MonoBehaviour {
 				if (GUILayout.Button("Tutorial",MainGUIStyle,GUILayout.Width(calculateLengthFromDPI(325)), GUILayout.Height(calculateLengthFromDPI(45)))){
 					GameObject go = Instantiate(tutorialScene) as GameObject;
 					go.transform.parent = Levels.instance.transform;
-					state = STATES.PLAY;
-					audio.Stop();
-					audio.clip = beat;
-					audio.Play();
+					startGame();
 					Camera.main.backgroundColor = gameBG;
 					// The tutorial is level 0. It is instantiated directly rather than loaded
 					// through LoadLevel.
@@ -490,6 +487,7 @@ public class Game : MonoBehaviour {
 				MainGUIStyle.active.background = buttonMenuActive;
 				if (GUI.Button(CustomRect(80, 660,325,45),"Menu", MainGUIStyle)){
 					state = STATES.MENU;
+					Levels.instance.DestroyLevel();
 				Time.timeScale = 1.0f;
 				}
 			

@@ -230,9 +230,13 @@ public class GameTests {
     [Fact]
     public void TutorialShowsItsPanelsAndLeadsToLevelOne() {
         Load();
+        Do("tap Play", "tap Level 1", "wait 0.5", "tap 417 62", "wait 3.1", "tap Pause", "tap Menu");
         Do("tap Play", "tap Tutorial", "tilt 0.1 0");
         Assert.Equal(0, Levels.instance.currentLevel);
         Assert.Equal(Game.STATES.PLAY, Game.instance.state);
+        // It starts as a level does: the timer at zero and gravity downward.
+        Assert.True(Shows("00:00"));
+        Assert.Equal(new Vector3(0, -23, 0), Physics.gravity);
         for (int frame = 0; frame < 150 && !Shows("Tilt the screen to \n move"); frame++) {
             Engine.Frame();
         }
@@ -248,6 +252,12 @@ public class GameTests {
         Do("tap Next");
         Assert.Equal(1, Levels.instance.currentLevel);
         Assert.Equal(Game.STATES.PLAY, Game.instance.state);
+
+        // Menu from the tutorial's win screen takes the tutorial away, so the next one starts afresh.
+        Do("tap Pause", "tap Menu", "tap Play", "tap Tutorial", "wait 6");
+        Assert.Equal(Game.STATES.WIN, Game.instance.state);
+        Do("tap Menu");
+        Assert.Empty(Levels.instance.transform.Cast<Transform>());
     }
 
     [Fact]
